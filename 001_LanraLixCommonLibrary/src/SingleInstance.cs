@@ -1,8 +1,6 @@
 using System;
 using System.Reflection;
-using LanraLix.CommonLibrary.ApplicationBlocks.ExceptionManagement;
 using LanraLix.CommonLibrary.Algorithms;
-using LanraLix.CommonLibrary.Exceptions;
 
 namespace LanraLix.CommonLibrary
 {

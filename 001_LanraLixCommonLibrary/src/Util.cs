@@ -9,7 +9,6 @@ using System.IO;
 using System.Drawing;
 using System.ComponentModel;
 using LanraLix.CommonLibrary.Algorithms;
-using LanraLix.CommonLibrary.Exceptions;
 
 namespace LanraLix.CommonLibrary
 {
