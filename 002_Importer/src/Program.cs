@@ -1,5 +1,5 @@
 using System;
-using Dev3Lib.Algorithms;
+using LanraLix.CommonLibrary.Algorithms;
 
 namespace Importer
 {
