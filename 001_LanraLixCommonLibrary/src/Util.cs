@@ -413,8 +413,8 @@ namespace LanraLix.CommonLibrary
         /// <returns>An Image object.</returns>
         public static Image ConvertIcon(Icon icon)
         {
-            IconConverter ic = new IconConverter();
-            return (Image)ic.ConvertTo(icon, typeof(Image));
+            // Mono's IconConverter does not convert to Image; ToBitmap is what that conversion does.
+            return icon.ToBitmap();
         }
 
         #region BindingList & List
