@@ -104,16 +104,16 @@ namespace LanraLix.Tests
             using (GuestCache dropping = new GuestCache(false, 1))
             using (GuestCache refreshing = new GuestCache(true, 1))
             {
-                refreshing.Source["a"] = new[] { "a:2" };
+                // "a" has no update: its item stays, and the refresh goes on to "b".
                 refreshing.Source["b"] = new[] { "b:2" };
                 // Items live one minute; the cache looks for expired items every 30 seconds.
                 Stopwatch watch = Stopwatch.StartNew();
-                while ((dropping.Cache.Any() || refreshing.Removed.Count < 2) && watch.Elapsed < TimeSpan.FromSeconds(150))
+                while ((dropping.Cache.Any() || refreshing.Removed.Count < 1) && watch.Elapsed < TimeSpan.FromSeconds(150))
                     Thread.Sleep(500);
                 Assert.True(watch.Elapsed > TimeSpan.FromSeconds(55));
                 Assert.Empty(dropping.Cache);
                 Assert.Equal(new[] { "a:1", "b:1" }, dropping.Removed.OrderBy(n => n));
-                Assert.Equal(new[] { "a:2", "b:2" }, refreshing.Cache.OrderBy(n => n));
+                Assert.Equal(new[] { "a:1", "b:2" }, refreshing.Cache.OrderBy(n => n));
             }
         }
 

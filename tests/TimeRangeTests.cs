@@ -73,8 +73,8 @@ namespace LanraLix.Tests
         public void OrderIsChecked()
         {
             Assert.Throws<ArgumentException>(() => Range(9, 8));
-            Assert.Throws<ArgumentException>(() => Range(8, 9).UpdateEndTime(At(7)));
-            Assert.Throws<ArgumentException>(() => Range(8, 9).UpdateStartTime(At(10)));
+            Assert.StartsWith("Invalid new end time", Assert.Throws<ArgumentException>(() => Range(8, 9).UpdateEndTime(At(7))).Message);
+            Assert.StartsWith("Invalid new start time", Assert.Throws<ArgumentException>(() => Range(8, 9).UpdateStartTime(At(10))).Message);
             Assert.Throws<ArgumentException>(() => TimeRange.CheckTimeRangeOverLap(At(9), At(8), At(1), At(2)));
             Assert.True(TimeRange.CheckTimeRangeOverLap(At(7), At(13), At(8), At(12)));
             Assert.False(TimeRange.CheckTimeRangeOverLap(At(7), At(8), At(9), At(12)));

@@ -33,14 +33,14 @@ namespace LanraLix.CommonLibrary
         public void UpdateStartTime(DateTime time)
         {
             if (time > EndTime)
-                throw new ArgumentException(string.Format("Invalid new end time {0}", time));
+                throw new ArgumentException(string.Format("Invalid new start time {0}", time));
             mStartTime = time;
         }
 
         public void UpdateEndTime(DateTime time)
         {
             if (time < StartTime)
-                throw new ArgumentException(string.Format("Invalid new start time {0}", time));
+                throw new ArgumentException(string.Format("Invalid new end time {0}", time));
             mEndTime = time;
         }
 

@@ -332,11 +332,15 @@ namespace CommonLibrary.Containers
             {
                 // Each refresh replaces all items matching the first expired item's key; the list
                 // is rebuilt afterwards because that refresh may have removed several expired
-                // entries at once.
+                // entries at once. Each key is refreshed once per pass, so items a null update
+                // left in place wait for the next pass.
+                var refreshedKeys = new List<TKey>();
                 while (timeOutItems.Count > 0)
                 {
-                    RefreshWithKey(mGetKey(timeOutItems[0].Item));
-                    timeOutItems = mCacheList.FindAll(n => n.IsExpired(now));
+                    TKey key = mGetKey(timeOutItems[0].Item);
+                    refreshedKeys.Add(key);
+                    RefreshWithKey(key);
+                    timeOutItems = mCacheList.FindAll(n => n.IsExpired(now) && !refreshedKeys.Contains(mGetKey(n.Item)));
                 }
             }
             else
