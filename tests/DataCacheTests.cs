@@ -21,6 +21,7 @@ namespace LanraLix.Tests
             public readonly Dictionary<string, string[]> Source = new Dictionary<string, string[]>();
             public readonly List<string> Added = new List<string>();
             public readonly List<string> Removed = new List<string>();
+            public int Failures;
 
             public GuestCache(bool byKey, int lifeTimeInMinutes)
                 : base(byKey ? item => item.Split(':')[0] : (Converter<string, string>)null,
@@ -39,6 +40,8 @@ namespace LanraLix.Tests
             protected override IEnumerable<string> UpdateWithKey(string key)
             {
                 string[] items;
+                if (Failures-- > 0)
+                    throw new TimeoutException("source down");
                 return Source.TryGetValue(key, out items) ? items : null;
             }
 
@@ -52,9 +55,18 @@ namespace LanraLix.Tests
             public bool Search(string key) { return SearchInNewCritera(key); }
         }
 
+        private class BrokenCache : DataCache<string, string>
+        {
+            protected override IEnumerable<string> CreateInitialData()
+            {
+                throw new InvalidOperationException("source down");
+            }
+        }
+
         [Fact]
         public void CacheLoadsAddsGetsAndRemoves()
         {
+            Assert.Equal("source down", Assert.Throws<InvalidOperationException>(() => new BrokenCache()).Message);
             using (GuestCache cache = new GuestCache(false, 0))
             {
                 Assert.Equal(new[] { "a:1", "b:1" }, cache.Cache);
@@ -104,8 +116,10 @@ namespace LanraLix.Tests
             using (GuestCache dropping = new GuestCache(false, 1))
             using (GuestCache refreshing = new GuestCache(true, 1))
             {
-                // "a" has no update: its item stays, and the refresh goes on to "b".
+                // "a" has no update: its item stays, and the refresh goes on to "b". The first
+                // update fails, and the next pass tries again.
                 refreshing.Source["b"] = new[] { "b:2" };
+                refreshing.Failures = 1;
                 // Items live one minute; the cache looks for expired items every 30 seconds.
                 Stopwatch watch = Stopwatch.StartNew();
                 while ((dropping.Cache.Any() || refreshing.Removed.Count < 1) && watch.Elapsed < TimeSpan.FromSeconds(150))

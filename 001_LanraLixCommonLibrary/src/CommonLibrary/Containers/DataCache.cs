@@ -91,9 +91,8 @@ namespace CommonLibrary.Containers
                     IniCache();
                 });
             });
-            // Initial data is loaded on a thread-pool thread, but the constructor spins below
-            // until that load has taken the write lock, so a caller's first read waits for the
-            // load to complete.
+            // Initial data is loaded on a thread-pool thread, and the constructor waits below
+            // until that load has finished; an exception from the load is thrown from here.
             var handle = method.BeginInvoke(null, null);
             // The refresh loop only runs when items can expire; with a lifetime of zero or less no
             // background thread is started.
@@ -106,6 +105,7 @@ namespace CommonLibrary.Containers
             // early reads would see an empty cache.
             while (!isImplementing)
                 Thread.Sleep(1);
+            method.EndInvoke(handle);
         }
 
         protected void IniCache()
@@ -316,7 +316,15 @@ namespace CommonLibrary.Containers
         {
             while (!mBreakLoop)
             {
-                RefreshItems();
+                // A failed pass is traced, and the next pass tries again.
+                try
+                {
+                    RefreshItems();
+                }
+                catch (Exception ex)
+                {
+                    Trace.WriteLineIf(LanraLix.CommonLibrary.LogSwitch.TraceSwitch.TraceError, ex.ToString());
+                }
                 // The default interval of 30 seconds gives a 30000 ms pause between passes; the
                 // loop notices Dispose only after waking.
                 Thread.Sleep(LoopIntervalInSecondes * 1000);
@@ -327,7 +335,7 @@ namespace CommonLibrary.Containers
             DateTime now = DateTime.Now;
             // The same 'now' is used for every check in this pass, so items that expire mid-pass
             // wait for the next one.
-            List<LiftTimeItem> timeOutItems = mCacheList.FindAll(n => n.IsExpired(now));
+            List<LiftTimeItem> timeOutItems = LockObject.LockToRead(() => mCacheList.FindAll(n => n.IsExpired(now)));
             if (CanUpdate)
             {
                 // Each refresh replaces all items matching the first expired item's key; the list
@@ -340,7 +348,7 @@ namespace CommonLibrary.Containers
                     TKey key = mGetKey(timeOutItems[0].Item);
                     refreshedKeys.Add(key);
                     RefreshWithKey(key);
-                    timeOutItems = mCacheList.FindAll(n => n.IsExpired(now) && !refreshedKeys.Contains(mGetKey(n.Item)));
+                    timeOutItems = LockObject.LockToRead(() => mCacheList.FindAll(n => n.IsExpired(now) && !refreshedKeys.Contains(mGetKey(n.Item))));
                 }
             }
             else
@@ -358,8 +366,8 @@ namespace CommonLibrary.Containers
         }
         protected void RefreshWithKey(TKey key)
         {
-            var sameFilterList = mCacheList.FindAll(n =>
-                ExtendedEnumerable.UnSafeItem(mUpdateFilter, "Update Filter not initialized")(n.Item, key));
+            var sameFilterList = LockObject.LockToRead(() => mCacheList.FindAll(n =>
+                ExtendedEnumerable.UnSafeItem(mUpdateFilter, "Update Filter not initialized")(n.Item, key)));
             // UpdateWithKey is called outside the lock; a null result leaves the old items in
             // place, while an empty result removes them.
             var newItems = UpdateWithKey(key);
