@@ -16,6 +16,7 @@ namespace LanraLix.Tests
             public string Name;
             public int Nights { get; set; }
             public string Code { get; set; }
+            public int? Rooms { get; set; }
             [XmlIgnore]
             public string Note;
             public int Twice { get { return Nights * 2; } }
@@ -27,6 +28,7 @@ namespace LanraLix.Tests
             table.Columns.Add("Name", typeof(string));
             table.Columns.Add("Nights", typeof(int));
             table.Columns.Add("Code", typeof(object));
+            table.Columns.Add("Rooms", typeof(int));
             table.Columns.Add("Note", typeof(string));
             table.Columns.Add("Twice", typeof(int));
             table.Columns.Add("Self", typeof(object));
@@ -36,7 +38,7 @@ namespace LanraLix.Tests
         [Fact]
         public void ObjectsFillDataTablesAndRowsFillObjects()
         {
-            Guest ann = new Guest { Name = "Ann", Nights = 2, Code = "A", Note = "hidden" };
+            Guest ann = new Guest { Name = "Ann", Nights = 2, Code = "A", Note = "hidden", Rooms = 1 };
             DataTable table = GuestTable();
             Util.FillDataTable(table, new[] { ann, new Guest { Name = "Bob", Nights = 1 } });
             Assert.Equal(2, table.Rows.Count);
@@ -47,6 +49,8 @@ namespace LanraLix.Tests
             List<Guest> guests = Util.FillArray<Guest>(table);
             Assert.Equal(new[] { "Ann", "Bob" }, guests.ConvertAll(g => g.Name));
             Assert.Equal(2, guests[0].Nights);
+            Assert.Equal(1, guests[0].Rooms);
+            Assert.Null(guests[1].Rooms);
             Assert.Null(guests[0].Note);
             Assert.Equal("Bob", ((Guest)Util.FillObject(table.Rows[1], typeof(Guest))).Name);
             Assert.Equal(2, Util.FillArray(table, typeof(Guest)).Length);

@@ -112,10 +112,11 @@ namespace LanraLix.CommonLibrary
         /// </summary>
         private static void FillDataRow(DataRow newRow, object o, ArrayList lstFields, ArrayList lstProperties)
         {
+            // A null member, a nullable one among them, is written as DBNull.
             foreach (FieldInfo fi in lstFields)
-                newRow[fi.Name] = fi.GetValue(o);
+                newRow[fi.Name] = fi.GetValue(o) ?? DBNull.Value;
             foreach (PropertyInfo pi in lstProperties)
-                newRow[pi.Name] = pi.GetValue(o, null);
+                newRow[pi.Name] = pi.GetValue(o, null) ?? DBNull.Value;
         }
         #endregion
 
@@ -225,8 +226,9 @@ namespace LanraLix.CommonLibrary
                     value = value.ToString();
                 }
                 // Convert.ChangeType throws when the cell value cannot be converted to the field
-                // type, which stops the whole fill.
-                fi.SetValue(oInstance, Convert.ChangeType(value, fi.FieldType));
+                // type, which stops the whole fill. A nullable member takes its underlying type,
+                // and a null value is set as it is.
+                fi.SetValue(oInstance, value == null ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(fi.FieldType) ?? fi.FieldType));
             }
             foreach (PropertyInfo pi in alProperties)
             {
@@ -241,7 +243,7 @@ namespace LanraLix.CommonLibrary
                     value = value.ToString();
                 }
 
-                pi.SetValue(oInstance, Convert.ChangeType(value, pi.PropertyType), null);
+                pi.SetValue(oInstance, value == null ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType), null);
             }
 
             return oInstance;
@@ -442,8 +444,8 @@ namespace LanraLix.CommonLibrary
         public static string RemoveDecimalZero(decimal value)
         {
             // Trims trailing fractional zeros; for example, 12.500 gives "12.5" and 3.000 gives
-            // "3". The split depends on ToString producing '.' as the separator.
-            string[] str = value.ToString().Split('.');
+            // "3". The invariant culture gives '.' as the separator that the split looks for.
+            string[] str = value.ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.');
 
             if (str.Length == 1)
                 return str[0];
