@@ -92,7 +92,7 @@ namespace LanraLix.Tests
             Assert.True(CommonFunction.ReturnInt("42"));
             Assert.False(CommonFunction.ReturnInt("4.2"));
             Assert.True(CommonFunction.ValidFieldType("12.5"));
-            Assert.True(CommonFunction.ValidFieldType(""));
+            Assert.False(CommonFunction.ValidFieldType(""));
             Assert.False(CommonFunction.ValidFieldType("12a"));
             Assert.True(CommonFunction.IsValidEmail("alice.smith@example.com"));
             Assert.False(CommonFunction.IsValidEmail("alice@"));

@@ -77,7 +77,7 @@ namespace LanraLix.CommonLibrary
                 for (int intCount = 0; intCount < strTxtValue.Length; intCount++)
                 {
                     // The pattern is tested one character at a time, so each character must be a
-                    // digit or a dot; several dots or a lone dot still count as valid.
+                    // digit or a dot; the number of dots is checked below.
                     if (Regex.IsMatch(strTxtValue[intCount].ToString(), @"^([0-9])|(\.)"))
                     {
                         strValue[intCount] = "1";
@@ -94,9 +94,9 @@ namespace LanraLix.CommonLibrary
                 }
                 string IndexValue = "0";
                 // The mask holds "1" for every accepted character, so any "0" means a rejected
-                // character. An empty input gives an empty mask and returns true.
+                // character. A number also needs a digit and at most one dot.
                 string IndexValueResult = strFinal.IndexOf(IndexValue).ToString();
-                return (IndexValueResult == "-1");
+                return (IndexValueResult == "-1") && sIn.Trim('.').Length > 0 && sIn.IndexOf('.') == sIn.LastIndexOf('.');
 
             }
         }

@@ -14,9 +14,9 @@ namespace LanraLix.CommonLibrary
         /// <param name="exception"></param>
 		public static void Publish(Exception exception)
 		{
-			// Modal; the call returns only after the user closes the dialog.
-			ExceptionForm form = new ExceptionForm(exception);
-			form.ShowDialog();
+			// Modal; the call returns only after the user closes the dialog, which is then disposed.
+			using (ExceptionForm form = new ExceptionForm(exception))
+				form.ShowDialog();
 		}
 
         /// <summary>

@@ -167,9 +167,10 @@ namespace LanraLix.CommonLibrary
 
             while (rangeStack.Count != 0)
             {
-                // Touching ranges are merged too, because IsOverlapped alone excludes a shared end
-                // point.
-                if (currentRange.IsOverlapped(rangeStack.Peek()) || currentRange.EndTime == rangeStack.Peek().StartTime)
+                // Touching ranges, and ranges with the same start (a zero-length one among them),
+                // are merged too, because IsOverlapped alone excludes a shared end point.
+                if (currentRange.IsOverlapped(rangeStack.Peek()) || currentRange.EndTime == rangeStack.Peek().StartTime
+                    || currentRange.StartTime == rangeStack.Peek().StartTime)
                 {
                     TimeRange nextRange = rangeStack.Pop();
                     // A range nested inside the current one does not shorten it.

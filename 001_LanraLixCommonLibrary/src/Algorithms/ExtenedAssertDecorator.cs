@@ -23,22 +23,22 @@ public static class ExtendedAssert {
         /// </summary>
         public static long GetAssertValue( this long value, Range<long> validRange, string errorMessage ) {
 	        if ( validRange.Max >= value && validRange.Min <= value ) return value;
-	        throw new ArgumentException ( string.Format( "the input value {0} is out of range: from {1} to {2}", value, validRange.Min, validRange.Max ) );
+	        throw new ArgumentException ( string.Format( "the input value {0} is out of range: from {1} to {2};{3}", value, validRange.Min, validRange.Max, errorMessage ) );
         }
         /// <summary>
         /// A NaN value fails both comparisons, so it always throws, whatever the range.
         /// </summary>
         public static double GetAssertValue( this double value, Range<double> validRange, string errorMessage ) {
 	        if ( validRange.Max >= value && validRange.Min <= value ) return value;
-	        throw new ArgumentException ( string.Format( "the input value {0} is out of range: from {1} to {2}", value, validRange.Min, validRange.Max ) );
+	        throw new ArgumentException ( string.Format( "the input value {0} is out of range: from {1} to {2};{3}", value, validRange.Min, validRange.Max, errorMessage ) );
         }
         public static decimal GetAssertValue( this decimal value, Range<decimal> validRange, string errorMessage ) {
 	        if ( validRange.Max >= value && validRange.Min <= value ) return value;
-	        throw new ArgumentException ( string.Format( "the input value {0} is out of range: from {1} to {2}", value, validRange.Min, validRange.Max ) );
+	        throw new ArgumentException ( string.Format( "the input value {0} is out of range: from {1} to {2};{3}", value, validRange.Min, validRange.Max, errorMessage ) );
         }
         public static DateTime GetAssertValue( this DateTime value, Range<DateTime> validRange, string errorMessage ) {
 	        if ( validRange.Max >= value && validRange.Min <= value ) return value;
-	        throw new ArgumentException ( string.Format( "the input value {0} is out of range: from {1} to {2}", value, validRange.Min, validRange.Max ) );
+	        throw new ArgumentException ( string.Format( "the input value {0} is out of range: from {1} to {2};{3}", value, validRange.Min, validRange.Max, errorMessage ) );
         }
         public static T GetAssertValue<T>( this T value, IEnumerable<T> invalidValues, string errorMessage ) where T: struct{
             // A null list means nothing is forbidden, and the value is returned as is.
