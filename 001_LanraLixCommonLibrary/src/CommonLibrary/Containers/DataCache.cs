@@ -80,14 +80,10 @@ namespace CommonLibrary.Containers
             mLifeTimeInMinutes = lifeTimeInMinutes;
             mGetKey = getKey;
             mUpdateFilter = updateFilter;
-            // Set inside the write lock, so once this flag is true the initial load holds or has
-            // finished with the lock.
-            bool isImplementing = false;
             var method = new Action(() =>
             {
                 LockObject.LockToWrite(() =>
                 {
-                    isImplementing = true;
                     IniCache();
                 });
             });
@@ -101,10 +97,6 @@ namespace CommonLibrary.Containers
                 Action loopMethod = () => LoopToRefresh();
                 loopMethod.BeginInvoke(null, null);
             }
-            // Without this wait the constructor could return before the loader takes the lock, and
-            // early reads would see an empty cache.
-            while (!isImplementing)
-                Thread.Sleep(1);
             method.EndInvoke(handle);
         }
 
