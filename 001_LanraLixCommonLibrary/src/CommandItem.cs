@@ -33,7 +33,7 @@ namespace LanraLix.CommonLibrary
         /// <summary>
         /// Backs MustSelect. The constructor sets it to true.
         /// </summary>
-        bool nMustSelect;
+        bool mMustSelect;
         private bool mAllowMultiple;
         private Object mStripItem;
 
@@ -82,8 +82,8 @@ namespace LanraLix.CommonLibrary
 
         public bool MustSelect
         {
-            set { nMustSelect = value; }
-            get { return nMustSelect; }
+            set { mMustSelect = value; }
+            get { return mMustSelect; }
         }
 
         public bool AllowMultiple

@@ -356,11 +356,11 @@ namespace LanraLix.CommonLibrary
         /// </summary>
         /// <param name="dtSource">Source data table One of DataTable type.</param>
         /// <param name="dtDest">Destination data table One of DataTable type.</param>
-        public static void CopyDataTable(DataTable dtSource, DataTable dtDust)
+        public static void CopyDataTable(DataTable dtSource, DataTable dtDest)
         {
-            if (dtDust == null)
+            if (dtDest == null)
             {
-                throw new ArgumentNullException("dtDust", "dtDust argument should not be null");
+                throw new ArgumentNullException("dtDest", "dtDest argument should not be null");
             }
             if (dtSource == null)
             {
@@ -371,7 +371,7 @@ namespace LanraLix.CommonLibrary
 
             // Only columns present in both tables are copied; other destination columns keep their
             // defaults in each new row.
-            foreach (DataColumn col in dtDust.Columns)
+            foreach (DataColumn col in dtDest.Columns)
             {
                 if (dtSource.Columns.Contains(col.ColumnName))
                 {
@@ -381,17 +381,17 @@ namespace LanraLix.CommonLibrary
 
             // BeginLoadData suspends notifications and constraints while rows are added; they are
             // checked again at EndLoadData.
-            dtDust.BeginLoadData();
-            foreach (DataRow orginRow in dtSource.Rows)
+            dtDest.BeginLoadData();
+            foreach (DataRow originRow in dtSource.Rows)
             {
-                DataRow newRow = dtDust.NewRow();
+                DataRow newRow = dtDest.NewRow();
                 foreach (string col in strCols)
                 {
-                    newRow[col] = orginRow[col];
+                    newRow[col] = originRow[col];
                 }
-                dtDust.Rows.Add(newRow);
+                dtDest.Rows.Add(newRow);
             }
-            dtDust.EndLoadData();
+            dtDest.EndLoadData();
         }
 
         /// <summary>
@@ -471,12 +471,12 @@ namespace LanraLix.CommonLibrary
 
             try
             {
-                foreach (DataRow orginRow in dtSource.Rows)
+                foreach (DataRow originRow in dtSource.Rows)
                 {
                     DataRow newRow = dtDest.NewRow();
                     foreach (string col in strCols)
                     {
-                        newRow[col] = orginRow[col];
+                        newRow[col] = originRow[col];
                     }
                     dtDest.Rows.Add(newRow);
                 }

@@ -20,7 +20,7 @@ namespace CommonLibrary.Containers
         private ItemsChangedDelegate mAddCallbackFunction;
 
         private readonly int mLifeTimeInMinutes = 0;
-        private readonly List<LiftTimeItem> mCacheList = new List<LiftTimeItem>();
+        private readonly List<LifeTimeItem> mCacheList = new List<LifeTimeItem>();
         private readonly Converter<T, TKey> mGetKey = null;
         private readonly Func<T, TKey, bool> mUpdateFilter = null;
         private bool mBreakLoop = false;
@@ -108,7 +108,7 @@ namespace CommonLibrary.Containers
         }
         private void AddToCache(T item)
         {
-            mCacheList.Add(new LiftTimeItem(item, mLifeTimeInMinutes));
+            mCacheList.Add(new LifeTimeItem(item, mLifeTimeInMinutes));
             if (mAddCallbackFunction != null)
                 mAddCallbackFunction(new[] { item });
         }
@@ -117,7 +117,7 @@ namespace CommonLibrary.Containers
             // SafeList wraps the source before conversion; the add callback then receives the
             // caller's original sequence, not a copy.
             mCacheList.AddRange(new SafeList<T>(items)
-                .ConvertAll(n => new LiftTimeItem(n, mLifeTimeInMinutes)));
+                .ConvertAll(n => new LifeTimeItem(n, mLifeTimeInMinutes)));
             if (mAddCallbackFunction != null)
                 mAddCallbackFunction(items);
         }
@@ -156,12 +156,12 @@ namespace CommonLibrary.Containers
             {
                 return LockObject.LockToRead<bool>(() =>
                 {
-                    var mathch = mCacheList.Find(n => predicate(n.Item));
-                    if (mathch == null)
+                    var match = mCacheList.Find(n => predicate(n.Item));
+                    if (match == null)
                     {
                         return false;
                     }
-                    outItem = mathch.Item;
+                    outItem = match.Item;
                     return true;
                 });
             }
@@ -220,18 +220,18 @@ namespace CommonLibrary.Containers
             }
         }
 
-        private class LiftTimeItem
+        private class LifeTimeItem
         {
             public readonly T Item;
             /// <summary>
             /// MinValue marks an item that never expires.
             /// </summary>
             private readonly DateTime mTimeoutAt = DateTime.MinValue;
-            public LiftTimeItem(T item)
+            public LifeTimeItem(T item)
             {
                 Item = item;
             }
-            public LiftTimeItem(T item, int lifeTimeInMinutes) : this(item)
+            public LifeTimeItem(T item, int lifeTimeInMinutes) : this(item)
             {
                 // For example, a lifetime of 5 minutes added at 10:00 expires on the first refresh
                 // at or after 10:05.
@@ -327,7 +327,7 @@ namespace CommonLibrary.Containers
             DateTime now = DateTime.Now;
             // The same 'now' is used for every check in this pass, so items that expire mid-pass
             // wait for the next one.
-            List<LiftTimeItem> timeOutItems = LockObject.LockToRead(() => mCacheList.FindAll(n => n.IsExpired(now)));
+            List<LifeTimeItem> timeOutItems = LockObject.LockToRead(() => mCacheList.FindAll(n => n.IsExpired(now)));
             if (CanUpdate)
             {
                 // Each refresh replaces all items matching the first expired item's key; the list
@@ -378,15 +378,15 @@ namespace CommonLibrary.Containers
             }
         }
 
-        protected bool SearchInNewCritera(TKey critera)
+        protected bool SearchInNewCritera(TKey criteria)
         {
             return LockObject.LockToWrite<bool>(() =>
             {
                 // Returns false without loading when any cached item already satisfies the
                 // criterion, so each criterion is fetched at most once while its items remain.
-                if (mCacheList.Exists(n => mUpdateFilter(n.Item, critera)))
+                if (mCacheList.Exists(n => mUpdateFilter(n.Item, criteria)))
                     return false;
-                var list = UpdateWithKey(critera);
+                var list = UpdateWithKey(criteria);
                 if (list == null || list.SafeCount() == 0)
                     return false;
                 AddRangeToCache(list);
