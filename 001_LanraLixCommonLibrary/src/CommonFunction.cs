@@ -52,10 +52,10 @@ namespace LanraLix.CommonLibrary
 			bool ret = true;
 			try 
 			{
-				int i=int.Parse(strIn);
+				int.Parse(strIn);
 				ret =true;
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
 				ret=false;
 			}
@@ -92,11 +92,9 @@ namespace LanraLix.CommonLibrary
                 {
                     strFinal += strValue[intCount];
                 }
-                string IndexValue = "0";
                 // The mask holds "1" for every accepted character, so any "0" means a rejected
                 // character. A number also needs a digit and at most one dot.
-                string IndexValueResult = strFinal.IndexOf(IndexValue).ToString();
-                return (IndexValueResult == "-1") && sIn.Trim('.').Length > 0 && sIn.IndexOf('.') == sIn.LastIndexOf('.');
+                return strFinal.IndexOf("0") == -1 && sIn.Trim('.').Length > 0 && sIn.IndexOf('.') == sIn.LastIndexOf('.');
 
             }
         }
@@ -280,7 +278,7 @@ namespace LanraLix.CommonLibrary
 
             // An amount above zero with an unmapped unit gives a bare number with no unit letter,
             // which the parsers above would misread.
-            return result = result + durationAmount;
+            return result + durationAmount;
         }
 
         public static string GetDurationString(DateTime startTime, DateTime returnDate)
@@ -606,8 +604,6 @@ namespace LanraLix.CommonLibrary
         {
             if (centralTimes == null || centralTimes.Length == 0) return string.Empty;
 
-            string result = string.Empty;
-
             StringBuilder sb = new StringBuilder();
             XmlWriter writer = XmlWriter.Create(sb);
             writer.WriteStartDocument();
@@ -670,7 +666,7 @@ namespace LanraLix.CommonLibrary
             // The list is sorted in descending order, so the first element is the longest
             // duration.
             durationIDPairList.Sort(
-                (x, y) => (y.ID as IComparable<DateTime>).CompareTo(x.ID)
+                (x, y) => y.ID.CompareTo(x.ID)
                 );
 
             return durationIDPairList[0].Value;

@@ -32,8 +32,7 @@ namespace LanraLix.CommonLibrary
             ConstructorInfo[] ctors = typeof(T).GetConstructors(BindingFlags.Instance | BindingFlags.Public);
             foreach (ConstructorInfo ci in ctors)
             {
-                int paraLen = ci.GetParameters().Length;
-                if (paraLen == 0)
+                if (ci.GetParameters().Length == 0)
                     return true;
             }
             return false;

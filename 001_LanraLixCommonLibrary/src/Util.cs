@@ -207,9 +207,7 @@ namespace LanraLix.CommonLibrary
         /// </summary>
         private static object FillObject(DataRow dr, ConstructorInfo ci, ArrayList alFields, ArrayList alProperties)
         {
-            object oInstance = new object();
-
-            oInstance = ci.Invoke(new object[] { });
+            object oInstance = ci.Invoke(new object[] { });
 
             object value;
             foreach (FieldInfo fi in alFields)
@@ -337,8 +335,7 @@ namespace LanraLix.CommonLibrary
                 MemoryStream ms = new MemoryStream();
                 xmlSerializer.Serialize(ms, o);
                 ms.Seek(0, SeekOrigin.Begin);
-                XmlSerializer xs = new XmlSerializer(typeof(T));
-                return (T)xs.Deserialize(ms);
+                return (T)xmlSerializer.Deserialize(ms);
             }
             else
             {

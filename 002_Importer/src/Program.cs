@@ -13,7 +13,7 @@ namespace Importer
             var importFile = args[1];
 
             var jiraImportController = new Starter().BuildJIRAImportContainer();
-            jiraImportController.Import(new JIRAImportModel{Handler=args[0], ImportFile=args[1]});
+            jiraImportController.Import(new JIRAImportModel{Handler=handlerName, ImportFile=importFile});
 
             // A null list and an empty list both count as nothing imported.
             if (jiraImportController.ImportedList.IsNullOrEmpty())

@@ -131,7 +131,7 @@ namespace CommonLibrary.Containers
             {
                 // Removal matches by Equals and takes only the first match, so duplicates of an
                 // item need one entry each in the input.
-                var removeItem = mCacheList.Find(n => { var l = n.Item; return l.Equals(item); });
+                var removeItem = mCacheList.Find(n => n.Item.Equals(item));
                 if (removeItem != null)
                     mCacheList.Remove(removeItem);
             }
