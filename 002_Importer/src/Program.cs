@@ -12,7 +12,7 @@ namespace Importer
             var handlerName = args[0];
             var importFile = args[1];
 
-            var jiraImportController = new Starter().BuildJIRAImportContainer();
+            var jiraImportController = new Starter().BuildJIRAImportController();
             jiraImportController.Import(new JIRAImportModel{Handler=handlerName, ImportFile=importFile});
 
             // A null list and an empty list both count as nothing imported.

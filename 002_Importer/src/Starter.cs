@@ -23,7 +23,7 @@ namespace Importer
 
         #endregion
 
-        public JIRAImportController BuildJIRAImportContainer()
+        public JIRAImportController BuildJIRAImportController()
         {
             return mContainer.Resolve<JIRAImportController>();
         }
