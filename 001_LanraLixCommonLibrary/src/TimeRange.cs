@@ -69,7 +69,6 @@ namespace LanraLix.CommonLibrary
         //Equal start/end times are considered as contained.
         public bool Contains(TimeRange timeRange)
         {
-            // Equal start and end times count as contained.
             return this.mStartTime <= timeRange.mStartTime && this.mEndTime >= timeRange.mEndTime;
         }
 
